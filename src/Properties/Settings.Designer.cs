@@ -15,5 +15,17 @@ namespace client.Properties
                 return defaultInstance;
             }
         }
+
+        [global::System.Configuration.ApplicationScopedSettingAttribute()]
+        [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+        [global::System.Configuration.SpecialSettingAttribute(global::System.Configuration.SpecialSetting.WebServiceUrl)]
+        [global::System.Configuration.DefaultSettingValueAttribute("http://localhost:8090/MyService.asmx")]
+        public string client_MyService_MyService
+        {
+            get
+            {
+                return ((string)(this["client_MyService_MyService"]));
+            }
+        }
     }
 }
