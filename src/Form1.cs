@@ -315,7 +315,7 @@ namespace client
         //取得位于指定文件夹内的文件完整路径
         private static string PathInside(string baseDir, string name)
         {
-            string basePath = Path.GetFullPath(baseDir).TrimEnd('\\') + "\\";
+            string basePath = Path.GetFullPath(baseDir).TrimEnd(Path.DirectorySeparatorChar) + Path.DirectorySeparatorChar;
             string full = Path.GetFullPath(Path.Combine(basePath, name));
             if (!full.StartsWith(basePath, StringComparison.OrdinalIgnoreCase))
                 throw new ArgumentException("文件名无效：" + name);
