@@ -21,6 +21,7 @@ namespace tests
         private string served;
         private Process server;
         private string message;
+        private System.Windows.Forms.Timer closer;
 
         static int Main()
         {
@@ -42,12 +43,29 @@ namespace tests
             byte[] big = new byte[300000];
             new Random(1).NextBytes(big);
             File.WriteAllBytes(Path.Combine(served, "big.bin"), big);
+            //关闭程序弹出的消息框，记下其内容
             message = null;
+            closer = new System.Windows.Forms.Timer();
+            closer.Interval = 50;
+            closer.Tick += delegate
+            {
+                foreach (Form box in Application.OpenForms)
+                {
+                    if (!(box is Form1))
+                    {
+                        message = (string)box.GetType().GetField("msgbox_text", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(box);
+                        box.Close();
+                        return;
+                    }
+                }
+            };
+            closer.Start();
         }
 
         [TearDown]
         public void TearDown()
         {
+            closer.Dispose();
             if (server != null)
             {
                 server.Kill();
@@ -109,27 +127,6 @@ namespace tests
             foreach (MenuItem item in Get<NotifyIcon>(form, "downicon").ContextMenu.MenuItems)
                 if (item.Text == text)
                     item.PerformClick();
-        }
-
-        //关闭程序弹出的消息框，记下其内容
-        private void CloseMessageBoxes()
-        {
-            System.Windows.Forms.Timer timer = new System.Windows.Forms.Timer();
-            timer.Interval = 50;
-            timer.Tick += delegate
-            {
-                foreach (Form box in Application.OpenForms)
-                {
-                    if (!(box is Form1))
-                    {
-                        message = (string)box.GetType().GetField("msgbox_text", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(box);
-                        box.Close();
-                        timer.Stop();
-                        return;
-                    }
-                }
-            };
-            timer.Start();
         }
 
         //在 shuxing.xml 中记下 a.txt 现在的 MD5
@@ -263,7 +260,6 @@ namespace tests
             File.WriteAllText(Path.Combine(served, "../x.txt"), "x");
             Serve("../x.txt data");
             Form1 form = Start();
-            CloseMessageBoxes();
             Click(form, "updateyes_button");
             StringAssert.StartsWith("文件名无效", message);
             Assert.IsFalse(File.Exists(Path.Combine(Application.StartupPath, "../x.txt")));
@@ -276,7 +272,6 @@ namespace tests
         {
             Serve("a.txt data");
             File.WriteAllText(Path.Combine(Application.StartupPath, "shuxing.xml"), "<FileInfo>");
-            CloseMessageBoxes();
             Form1 form = Start();
             Assert.IsNotNull(message);
             Assert.IsTrue(form.IsDisposed);
