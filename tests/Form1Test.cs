@@ -43,6 +43,8 @@ namespace tests
             byte[] big = new byte[300000];
             new Random(1).NextBytes(big);
             File.WriteAllBytes(Path.Combine(served, "big.bin"), big);
+            //取走前一测试中 Application.Exit() 留下的退出消息，否则下一个消息框会立刻返回
+            Application.DoEvents();
             //关闭程序弹出的消息框，记下其内容
             message = null;
             closer = new System.Windows.Forms.Timer();
