@@ -406,24 +406,28 @@ namespace client
                         timer1.Enabled = false;
                         mysettime = maxtime + 1;
                         ExitProgram(sender, e);
+                        return;
                     }
                     catch (XmlException xml)
                     {
                         MessageBox.Show(xml.Message);
                         timer1.Enabled = false;
                         ExitProgram(sender, e);
+                        return;
                     }
                     catch (TimeoutException timeout)
                     {
                         MessageBox.Show(timeout.Message);
                         timer1.Enabled = false;
                         ExitProgram(sender, e);
+                        return;
                     }
                     catch (Exception E)
                     {
                         MessageBox.Show(E.Message);
                         timer1.Enabled = false;
                         ExitProgram(sender, e);
+                        return;
                     }
 
 

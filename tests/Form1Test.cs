@@ -17,7 +17,7 @@ namespace tests
     [TestFixture]
     public class Form1Test
     {
-        private static readonly string[] names = { "big.bin", "run.exe", "shuxing.xml", "started.txt" };
+        private static readonly string[] names = { "b.txt", "big.bin", "run.exe", "shuxing.xml", "started.txt" };
         private string served;
         private Process server;
         private string message;
@@ -190,6 +190,18 @@ namespace tests
             for (int i = 0; i < 100 && !File.Exists(Path.Combine(Application.StartupPath, "started.txt")); i++)
                 Thread.Sleep(100);
             Assert.IsTrue(File.Exists(Path.Combine(Application.StartupPath, "started.txt")));
+        }
+
+        [Test]
+        public void DownloadErrorStopsTheRest()
+        {
+            Serve("a.txt data", "b.txt data");
+            Form1 form = Start();
+            File.Delete(Path.Combine(served, "a.txt"));
+            Click(form, "updateyes_button");
+            Assert.IsNotNull(message);
+            Assert.IsFalse(File.Exists(Path.Combine(Application.StartupPath, "b.txt")));
+            Assert.IsTrue(form.IsDisposed);
         }
 
         [Test]
