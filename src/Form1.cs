@@ -254,7 +254,7 @@ namespace client
 
         {
             //下在速度加快(升级以后)
-            int host = 10240;
+            int blocksize = 10240;
             //设置进度条属性
             //================================
             progressBar1.Value = 0;
@@ -262,12 +262,12 @@ namespace client
             tishi_label.Text = "共" + namelist.Count + "个文件，现在已下载" + count + "个，目前完成：0%";
             //==========================================
             MyService.MyService mywebservice = new MyService.MyService();//建立服务连接
-            long file = mywebservice.GetSize(name, pass);//获取文件大小
-            progressBar1.Maximum = (int)file;
+            long filesize = mywebservice.GetSize(name, pass);//获取文件大小
+            progressBar1.Maximum = (int)filesize;
             DateTime before, after;
             before = new DateTime();
             before = DateTime.Now;
-            byte[] myFile = mywebservice.DownloadFile(size, host, name, pass);
+            byte[] myFile = mywebservice.DownloadFile(size, blocksize, name, pass);
             if (myFile != null)              //判断是否下载完毕
             {
 
@@ -277,8 +277,8 @@ namespace client
                     after = DateTime.Now;
                     TimeSpan TS = after.Subtract(before);
                     if (TS.Seconds > 3)
-                        host = 102400;
-                    else host *= 2;
+                        blocksize = 102400;
+                    else blocksize *= 2;
 
 
                     FileStream fs = new FileStream(PathInside(Path.GetTempPath(), name), FileMode.OpenOrCreate, FileAccess.Write);//在本地指定路径下建立文件
@@ -290,7 +290,7 @@ namespace client
                     size = fs.Length;
                     //进度条显示
                     //=========================================================================
-                    tishi_label.Text = "共" + namelist.Count + "个文件，正在下载第" + (count + 1) + "个，目前完成：" + size * 100 / file + "%";
+                    tishi_label.Text = "共" + namelist.Count + "个文件，正在下载第" + (count + 1) + "个，目前完成：" + size * 100 / filesize + "%";
                     progressBar1.Value = (int)size;
                     Application.DoEvents();
                     //==========================================================================
@@ -307,7 +307,7 @@ namespace client
                     {
                         before = new DateTime();
                         before = DateTime.Now;
-                        myFile = mywebservice.DownloadFile(size, host, name, pass);
+                        myFile = mywebservice.DownloadFile(size, blocksize, name, pass);
                     }
                 }
             }
@@ -374,18 +374,18 @@ namespace client
                 {
                     try
                     {
-                        string myedName = PathInside(Path.GetTempPath(), (string)namelist[count]);
+                        string tempName = PathInside(Path.GetTempPath(), (string)namelist[count]);
                         string targetName = PathInside(Application.StartupPath, (string)namelist[count]);
-                        if (File.Exists(myedName) == true)//当前的文件已经下载了
+                        if (File.Exists(tempName) == true)//当前的文件已经下载了
                         {
-                            FileStream newfs = new FileStream(myedName, FileMode.Open, FileAccess.Read);
+                            FileStream newfs = new FileStream(tempName, FileMode.Open, FileAccess.Read);
                             long nowfilesize = newfs.Length;
                             newfs.Close();
                             UpdateFile(nowfilesize, (string)namelist[count]);
                             if (flag == 1)
                                 break;
-                            File.Copy(myedName, targetName, true);
-                            File.Delete(myedName);
+                            File.Copy(tempName, targetName, true);
+                            File.Delete(tempName);
                             WriteXML((string)md5list[count], (string)namelist[count], (string)clientmodellist[count]);
                         }
                         else//没有下载
@@ -393,8 +393,8 @@ namespace client
                             UpdateFile(0, (string)namelist[count]);
                             if (flag == 1)
                                 break;
-                            File.Copy(myedName, targetName, true);
-                            File.Delete(myedName);
+                            File.Copy(tempName, targetName, true);
+                            File.Delete(tempName);
                             WriteXML((string)md5list[count], (string)namelist[count], (string)clientmodellist[count]);
                         }
                         if ((string)clientmodellist[count] == "run")

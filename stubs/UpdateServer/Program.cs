@@ -69,9 +69,9 @@ namespace UpdateServer
                 case "DownloadFile":
                     byte[] bytes = File.ReadAllBytes(PathOf(Argument(call, "name")));
                     long size = long.Parse(Argument(call, "size"));
-                    int host = int.Parse(Argument(call, "host"));
+                    int blocksize = int.Parse(Argument(call, "blocksize"));
                     if (size < bytes.Length)
-                        w.WriteElementString(method + "Result", Ns, Convert.ToBase64String(bytes, (int)size, (int)Math.Min(host, bytes.Length - size)));
+                        w.WriteElementString(method + "Result", Ns, Convert.ToBase64String(bytes, (int)size, (int)Math.Min(blocksize, bytes.Length - size)));
                     break;
                 default:
                     throw new ArgumentException("unknown method " + method);

@@ -48,9 +48,9 @@ namespace MyService
 
         [SoapDocumentMethodAttribute("http://tempuri.org/DownloadFile", RequestNamespace = "http://tempuri.org/", ResponseNamespace = "http://tempuri.org/", Use = SoapBindingUse.Literal, ParameterStyle = SoapParameterStyle.Wrapped)]
         [return: System.Xml.Serialization.XmlElementAttribute(DataType = "base64Binary")]
-        public byte[] DownloadFile(long size, int host, string name, string pass)
+        public byte[] DownloadFile(long size, int blocksize, string name, string pass)
         {
-            object[] results = this.Invoke("DownloadFile", new object[] { size, host, name, pass });
+            object[] results = this.Invoke("DownloadFile", new object[] { size, blocksize, name, pass });
             return ((byte[])(results[0]));
         }
     }
