@@ -104,7 +104,7 @@ namespace client
                         listBox1.Visible = true;
                         for (int i = 0; i < namelist.Count; i++)
                         {
-                            listBox1.Items.Add((string)namelist[i]);
+                            listBox1.Items.Add(namelist[i]);
                         }
                         return 0;
                     }
@@ -124,7 +124,7 @@ namespace client
                             namelist.Add(oldnamelist[i]);
                             md5list.Add(broswelist[i]);
                             clientmodellist.Add(broswemodellist[i]);
-                            listBox1.Items.Add((string)oldnamelist[i]);
+                            listBox1.Items.Add(oldnamelist[i]);
                         }
                     }
                     mysettime = 2000;
@@ -265,7 +265,6 @@ namespace client
             long filesize = mywebservice.GetSize(name, pass);//获取文件大小
             progressBar1.Maximum = (int)filesize;
             DateTime before, after;
-            before = new DateTime();
             before = DateTime.Now;
             byte[] myFile = mywebservice.DownloadFile(size, blocksize, name, pass);
             if (myFile != null)              //判断是否下载完毕
@@ -273,7 +272,6 @@ namespace client
 
                 while (myFile != null)
                 {
-                    after = new DateTime();
                     after = DateTime.Now;
                     TimeSpan TS = after.Subtract(before);
                     if (TS.Seconds > 3)
@@ -305,7 +303,6 @@ namespace client
                     }
                     else
                     {
-                        before = new DateTime();
                         before = DateTime.Now;
                         myFile = mywebservice.DownloadFile(size, blocksize, name, pass);
                     }
@@ -507,12 +504,12 @@ namespace client
                     }
                     else
                     {
-                        TreeNode newnode = history.Nodes.Add("无更新");
+                        history.Nodes.Add("无更新");
                     }
                 }
                 else
                 {
-                    TreeNode newnode = history.Nodes.Add("无更新");
+                    history.Nodes.Add("无更新");
                 }
             }
         }
